@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Activates a few tagged live-point pickups at a time, avoiding repeats until every pickup has
+/// been used once.
+/// </summary>
+public class LivePointSpawnManager : MonoBehaviour
+{
+	public List<GameObject> Instances = new List<GameObject>();
+
+	public int NbActiveSimult = 3;
+
+	public List<int> ExcludedIds = new List<int>();
+
+	private void Start()
+	{
+	}
+
+	public void FindInstances()
+	{
+		GameObject[] array = GameObject.FindGameObjectsWithTag("LivePoint");
+		// Every found pickup starts inactive, so only spawned ones are visible.
+		Instances.Clear();
+		for (int i = 0; i < array.Length; i++)
+		{
+			Instances.Add(array[i]);
+			Instances[i].SetActive(value: false);
+		}
+	}
+
+	public void AddOnMap(int nb)
+	{
+		for (int i = 0; i < nb; i++)
+		{
+			AddRandom();
+		}
+	}
+
+	public void InitialSpawn()
+	{
+		for (int i = 0; i < NbActiveSimult; i++)
+		{
+			AddRandom();
+		}
+	}
+
+	private void AddRandom()
+	{
+		int num = Random.Range(0, Instances.Count);
+		// Clearing once all indices are used guarantees the retry loop below can find a free
+		// index.
+		if (ExcludedIds.Count >= Instances.Count)
+		{
+			ExcludedIds.Clear();
+		}
+		while (ExcludedIds.Contains(num))
+		{
+			num = Random.Range(0, Instances.Count);
+		}
+		Instances[num].SetActive(value: true);
+		ExcludedIds.Add(num);
+	}
+}

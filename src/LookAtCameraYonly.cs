@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class LookAtCameraYonly : MonoBehaviour
+{
+	public Camera cameraToLookAt;
+
+	public bool invert;
+
+	private Transform target;
+
+	private void Start()
+	{
+		// In listing mode target stays unset; Update also skips, so it is never read.
+		if (GlobalsSingleton.Instance.listingMode)
+		{
+			return;
+		}
+		cameraToLookAt = Camera.main;
+		target = Camera.main.transform;
+	}
+
+	private void Update()
+	{
+		if (!GlobalsSingleton.Instance.listingMode)
+		{
+			base.transform.rotation = Quaternion.LookRotation(target.position - base.transform.position);
+			if (invert)
+			{
+				// Overrides the first rotation so the object faces away from the camera.
+				base.transform.rotation = Quaternion.LookRotation(base.transform.position - target.position);
+			}
+		}
+	}
+}

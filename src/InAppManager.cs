@@ -17,6 +17,7 @@ public class InAppManager : MonoBehaviour {
     public const string ITEM6 = "car_6";
     public const string ITEM7 = "car_7";
     private bool _isInited = false;
+    private bool[] itemTab = new bool[11];
     static Dictionary<string, int> productPrices;
     private static InAppManager m_Instance = null;
 
@@ -52,8 +53,7 @@ public class InAppManager : MonoBehaviour {
         GoogleIAB.purchaseProduct(sku);
     }
 
-    static void OnProcessingPurchasedProduct(string sku) {
-        bool[] itemTab = new bool[11];
+    void OnProcessingPurchasedProduct(string sku) {
         Debug.Log("Purchase " + sku);
         switch (sku) {
             case UNLOCK_ALL_CARS:
@@ -119,18 +119,18 @@ public class InAppManager : MonoBehaviour {
             GlobalsSingleton.Instance.NoAds = false;
         }
 
-        if (!itemTab[0]) {
-            GlobalsSingleton.Instance.LockAllVehicule();
+        if (itemTab[0]) {
+            GlobalsSingleton.Instance.UnlockAllVehicle();
         }
-        if (!itemTab[1]) {
-            GlobalsSingleton.Instance.NoAds = false;
+        if (itemTab[1]) {
+            GlobalsSingleton.Instance.NoAds = true;
         }
-        if (!itemTab[2]) {
-            GlobalsSingleton.Instance.NoUnlimitedCredits();
+        if (itemTab[2]) {
+            GlobalsSingleton.Instance.UnlimitedCredits();
         }
         for (int i = 3; i < itemTab.Length; i++) {
-            if (!itemTab[i]) {
-                GlobalsSingleton.Instance.UnlockedCars[i] = false;
+            if (itemTab[i]) {
+                GlobalsSingleton.Instance.UnlockedCars[i - 2] = true;
             }
         }
 

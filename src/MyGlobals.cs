@@ -24,5 +24,9 @@ public class MyGlobals
 	/// </summary>
 	public static byte MaxPlayerInRoom = 4;
 
+	public static string AndroidPackageName = "https://play.google.com/store/apps/details?id=";
+
+	public static string AppleId = string.Empty;
+
 	public static string GameVersion = "TinyCarIO_V0.6";
 }

@@ -40,6 +40,7 @@ public class Player_AirTime : Photon.MonoBehaviour
 		if (playerHealthScript == null)
 			playerHealthScript = GetComponent<Player_Health>();
 		carScript = GetComponent<RCC_CarControllerV3>();
+		sd = GetComponent<TricksController>();
 		AirTimeObj = GameObject.Find("AirTimeTxt");
 		if (AirTimeObj)
 		{
@@ -86,6 +87,7 @@ public class Player_AirTime : Photon.MonoBehaviour
 			if (lateAirTimer >= delayBeforAirTime)
 			{
 				ShowAirTime();
+				sd.Grounded = false;
 				airtime += Time.deltaTime * airTimeSpeed;
 				AirTimeTxt.text = "Air Time \n" + airtime.ToString("0");
 			}
@@ -93,6 +95,7 @@ public class Player_AirTime : Photon.MonoBehaviour
 		else if (airtime > 0)
 		{
 			Debug.Log("grounded after an airtime");
+			sd.Grounded = true;
 			float finalScore = Mathf.Ceil(airtime);
 			mPlayer.AddScore((int)finalScore);
 			GlobalsSingleton.Instance.TotalAirTime += finalScore;

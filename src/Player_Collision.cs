@@ -36,8 +36,10 @@ public class Player_Collision : Photon.MonoBehaviour
 		{
 			GameObject Main = GameObject.FindWithTag("GameController");
 			HSM = Main.GetComponent<HealthSpawnManager>();
+			FSM = Main.GetComponent<FuelSpawnManager>();
 			LPSM = Main.GetComponent<LivePointSpawnManager>();
 			CamScript = FindObjectOfType<UnityStandardAssets.Utility.SmoothFollow>();
+			GaugeFuelImg = GameObject.Find("GaugeFuel").GetComponent<Image>();
 		}
 		healthScript = GetComponent<Player_Health>();
 		carControllerScript = GetComponent<RCC_CarControllerV3>();
@@ -50,8 +52,20 @@ public class Player_Collision : Photon.MonoBehaviour
 		{
 			return;
 		}
-
-	
+		if (photonView && !photonView.isMine)
+		{
+			return;
+		}
+		if (FuelLvl > 0)
+		{
+			FuelLvl -= Time.deltaTime * MyGlobals.fuelTimeScale;
+		}
+		else if (FuelLvl < 0)
+		{
+			FuelLvl = 0;
+			healthScript.DeductHealth(healthScript.health, null, "no more fuel", string.Empty);
+		}
+		GaugeFuelImg.fillAmount = Tools3WG.PercentToDisplay(MaxFuelLvl, FuelLvl);
 	}
 
 	public float KineticEnergy(Rigidbody rb)

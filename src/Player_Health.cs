@@ -108,9 +108,9 @@ public class Player_Health : Photon.MonoBehaviour
 		}
 		if (health <= 0f && shouldDie)
 		{
-			if (EventDie != null && aliveTime > GlobalsSingleton.Instance.MaxAlivetime)
+			if (EventDie != null)
 			{
-				GlobalsSingleton.Instance.MaxAlivetime = (int)aliveTime;
+				EventDie();
 			}
 			shouldDie = false;
 		}
@@ -175,6 +175,7 @@ public class Player_Health : Photon.MonoBehaviour
 		}
 		if (health <= 0)
 		{
+			shouldDie = true;
 			SendDeath();
 			if (aliveTime > GlobalsSingleton.Instance.MaxAlivetime)
 			{

@@ -159,6 +159,19 @@ public class RCC_PhotonManager : MonoBehaviour {
         SpawnMyVehicle();
     }
 
+    void OnCreatedRoom() {
+        // The room's creator is its master, so it alone spawns the ball and the super coin, once the
+        // map with its BallStart is loaded.
+        StartCoroutine("SpawnBallAndSuperCoin");
+    }
+
+    IEnumerator SpawnBallAndSuperCoin() {
+        yield return new WaitUntil(() => GameObject.Find("BallStart") != null);
+        BallStart = GameObject.Find("BallStart").transform;
+        SpawnBall();
+        SpawnSuperCoin();
+    }
+
     void SpawnBall() {
         PhotonNetwork.InstantiateSceneObject("Ball", BallStart.position, Quaternion.identity, 0, null);
     }

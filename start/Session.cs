@@ -45,7 +45,7 @@ public class SessionOptions
 /// </summary>
 public class Session
 {
-    public const string Commands = "commands: wait S | key K[+K] S | click NAME | send OBJECT METHOD [ARG] | type OBJECT TEXT | scroll OBJECT X | swipe DX DY | show | quit";
+    public const string Commands = "commands: wait S | key K[+K] S | click [PARENT/]NAME | send OBJECT METHOD [ARG] | type OBJECT TEXT | scroll OBJECT X | swipe DX DY | show | quit";
     public readonly SessionOptions Options;
     readonly StringBuilder output = new StringBuilder();
 
@@ -148,7 +148,7 @@ public class Session
 
     static IEnumerable<GameObject> Named(string name)
     {
-        return Engine.Objects.Where(g => g.name == name || g.name == name + "(Clone)");
+        return Engine.Objects.Where(g => g.name == name || g.name == name + "(Clone)" || (g.transform.parent != null && g.transform.parent.name + "/" + g.name == name));
     }
 
     static GameObject Active(string name)

@@ -117,7 +117,7 @@ public static class Scenes
         Btn("CrossPromoClose", promo.transform, hm.HideCrossPromo, "Close");
         hm.CrossPromoPanel = promo.GetComponent<CanvasGroup>();
 
-        hm.CarShopObj = CarShop(hm, iamm);
+        hm.CarShopObj = Inactive(CarShop(hm, iamm));
 
         GameObject noLife = Inactive(Canvas("NoMoreLifePanel", null, true));
         Txt("NoLifeTxt", noLife.transform, "No more lives");

@@ -211,13 +211,15 @@ public class Session
         foreach (RCC_UIController p in pedals) p.OnPointerUp(null);
     }
 
-    /// <summary>A UI button (or toggle) by its object name, else an OnGUI button by its label.</summary>
+    /// <summary>A UI button (or toggle) by its object name, else an OnGUI button by its label; then
+    /// one frame, so what the press activated starts before the next command.</summary>
     void Click(string name)
     {
         List<Selectable> controls = Named(name).Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Selectable>()).Where(c => c != null).ToList();
         if (controls.Count > 0)
         {
             if (!controls.Any(c => c.Press())) Print("click: " + name + " is not clickable now");
+            else Engine.Step();
             return;
         }
         if (GUI.Drawn.Contains("Button: " + name))

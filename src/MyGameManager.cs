@@ -48,7 +48,11 @@ public class MyGameManager : MonoBehaviour
         gameCounted = false;
 
         if (useLife && !GlobalsSingleton.Instance.UnlimitedCredit)
+        {
             LifeManager.Instance.AddLifeNb(-1);
+            // The game's battery drains by the life just used, then hides.
+            FindObjectOfType<BatteryDisplay>().UnloadBattery(true);
+        }
 
         FindObjectOfType<SmoothFollow>().SetPlayerCar(CarTransform);
         foreach (ActionCamera ac in FindObjectsOfType<ActionCamera>())

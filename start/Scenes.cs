@@ -287,6 +287,10 @@ public static class Scenes
             b.BlinkColor = Color.red;
             b.BlinkSound = new AudioClip { name = "Blink", length = 0.2f };
         }
+        GameObject battery = Go("Battery", hud);
+        BatteryDisplay bd = Add<BatteryDisplay>(battery);
+        bd.BatteryGauge = Img("BatteryGauge", battery.transform, 0);
+        bd.TxtLeft = Txt("LivesTxt", battery.transform);
         Text totalScore = Txt("TotalPlayerScore", hud.transform, "Score :0");
         GameObject addScore = Go("AddScoreTxt", hud);
         Group(addScore, false);

@@ -195,7 +195,7 @@ public class NetworkTests
         Assert.NotEqual(start, cam.position);
         Assert.Contains("TrailerFader alpha", log);
         log = Run(s, "wait 3", "show");
-        Assert.Contains("Cut Caméra", log);
+        Assert.Matches("(?m)^Cut Caméra", log);
         Assert.Contains("TrailerCam1 fov", log);
         s.Run("wait 8");
         Assert.Equal("Intro", SceneManager.GetActiveScene().name);

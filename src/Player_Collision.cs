@@ -159,7 +159,6 @@ public class Player_Collision : Photon.MonoBehaviour
 			{
 				carControllerScript.NoS += 20;
 			}
-			other.gameObject.SetActive(false);
 
 			if (NosItems.Length == 0)
 			{
@@ -169,6 +168,7 @@ public class Player_Collision : Photon.MonoBehaviour
 					NosItems[i].SetActive(true);
 				}
 			}
+			other.gameObject.SetActive(false);
 			for (int i = 0; i < NosItems.Length; i++)
 			{
 				if (NosItems[i].name == other.name)

@@ -57,11 +57,11 @@ public class FuelSpawnManager : MonoBehaviour
         int RandomID = Random.Range(0, FuelInstances.Count);
             
         //If all objects are active, we reset the excluded ID List
-        if (ExcludedFuelIds.Count >= FuelInstances.Count) ExcludedFuelIds.Clear();
+        if (ExcludedFuelIds.Count >= FuelInstances.Count) ExcludedFuelIds.RemoveAll(id => !FuelInstances[id].activeSelf);
             
 
-        // Clearing the list once it is full guarantees a free id exists, so this loop ends; with
-        // 10 of 10 used it restarts from none excluded.
+        // Freeing the picked-up ids once the list is full leaves a free id while some pickup is
+        // inactive, so this loop ends; the active ones stay excluded.
         while (//The randomID is in the excluded List
             ExcludedFuelIds.Contains(RandomID))
         {

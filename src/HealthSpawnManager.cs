@@ -54,7 +54,7 @@ public class HealthSpawnManager : MonoBehaviour
         int RandomID = Random.Range(0, HealthInstances.Count);
 
         //If all objects are active, we reset the excluded ID List
-        if (ExcludedHealthIds.Count >= HealthInstances.Count) ExcludedHealthIds.Clear();
+        if (ExcludedHealthIds.Count >= HealthInstances.Count) ExcludedHealthIds.RemoveAll(id => !HealthInstances[id].activeSelf);
 
 
         while (//The randomID is in the excluded List

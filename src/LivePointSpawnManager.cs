@@ -48,11 +48,11 @@ public class LivePointSpawnManager : MonoBehaviour
 	private void AddRandom()
 	{
 		int num = Random.Range(0, Instances.Count);
-		// Clearing once all indices are used guarantees the retry loop below can find a free
-		// index.
+		// Freeing the picked-up indices once all are used leaves the retry loop below a free index;
+		// the active ones stay excluded.
 		if (ExcludedIds.Count >= Instances.Count)
 		{
-			ExcludedIds.Clear();
+			ExcludedIds.RemoveAll(id => !Instances[id].activeSelf);
 		}
 		while (ExcludedIds.Contains(num))
 		{

@@ -50,19 +50,6 @@ public static class ES2
         return File.Exists(file);
     }
 
-    public static void Delete(string path)
-    {
-        Split(path, out string file, out string tag);
-        if (!path.Contains("?tag="))
-        {
-            File.Delete(file);
-            return;
-        }
-        JsonObject root = ReadFile(file);
-        if (root != null && root.Remove(tag))
-            File.WriteAllText(file, root.ToJsonString());
-    }
-
     static void Split(string path, out string file, out string tag)
     {
         int q = path.IndexOf("?tag=", StringComparison.Ordinal);

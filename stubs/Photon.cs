@@ -44,9 +44,9 @@ namespace Photon
     }
 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, AllBuffered, OthersBuffered, AllBufferedViaServer }
 
-public enum CloudRegionCode { eu, us, asia, jp, au, none }
+public enum CloudRegionCode { eu, us, asia, au }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute
@@ -163,9 +163,6 @@ public class PhotonStream
     {
         isWriting = write;
     }
-
-    public bool isReading { get { return !isWriting; } }
-    public int Count { get { return data.Count; } }
 
     public void SendNext(object obj)
     {
@@ -392,18 +389,6 @@ public static class PhotonNetwork
             return null;
         }
         return Spawn(prefabName, position, rotation, data, 0);
-    }
-
-    public static void Destroy(PhotonView targetView)
-    {
-        if (targetView != null)
-            Destroy(targetView.gameObject);
-    }
-
-    public static void Destroy(GameObject targetGo)
-    {
-        instantiated.Remove(targetGo);
-        UnityEngine.Object.Destroy(targetGo);
     }
 
     // Builds the prefab registered under that name; each of its views gets a new id, the owner

@@ -76,13 +76,10 @@ namespace Prime31
 
     public class GooglePurchase
     {
-        public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+        public enum GooglePurchaseState { Purchased }
 
-        public string packageName;
         public string orderId;
         public string productId;
-        public string developerPayload;
-        public string type = "inapp";
         public long purchaseTime;
         public GooglePurchaseState purchaseState;
         public string purchaseToken;
@@ -97,7 +94,6 @@ namespace Prime31
     {
         public string title;
         public string price;
-        public string type = "inapp";
         public string description;
         public string productId;
 

@@ -9,7 +9,7 @@ namespace LORMETRO.Widgets.Table
 {
     public class Column
     {
-        public enum HorAlignment { LEFT, CENTER, RIGHT }
+        public enum HorAlignment { LEFT, CENTER }
 
         public int idx;
         public string header;

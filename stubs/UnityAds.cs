@@ -20,11 +20,6 @@ namespace UnityEngine.Advertisements
     {
         public static bool isInitialized { get; private set; } = true;
 
-        public static void Initialize(string gameId, bool testMode = false)
-        {
-            isInitialized = true;
-        }
-
         public static bool IsReady(string placementId = null)
         {
             return isInitialized;

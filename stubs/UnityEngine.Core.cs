@@ -12,12 +12,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
-    public enum Space { World = 0, Self = 1 }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 
     public class Object
     {
@@ -27,8 +22,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return id; }
 
         internal static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
         public static implicit operator bool(Object exists) { return !IsNull(exists); }
@@ -45,8 +38,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.QueueDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-        public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -56,19 +47,12 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) { return Engine.FindObjects(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type).ToArray(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjects(typeof(T)).Cast<T>().ToArray(); }
 
         public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Instantiate(original, parent, true, position, rotation); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 
         internal Object CloneShallow() { Object o = (Object)MemberwiseClone(); o.id = ++lastId; return o; }
     }
@@ -83,18 +67,14 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; Engine.Created(this); AddComponent(typeof(Transform)); }
-        public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 
         public Transform transform { get { return comps.Count > 0 ? comps[0] as Transform : null; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
         public int layer { get; set; }
         public bool isStatic { get; set; }
-        public Scene scene { get { return SceneManager.GetActiveScene(); } }
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy { get { return !destroyed && selfActive && (transform?.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        [Obsolete("use activeSelf / SetActive")]
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public void SetActive(bool value)
@@ -110,44 +90,22 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (Component c in comps) if (c.GetType().Name == type || c.GetType().FullName == type) return c; return null; }
         public T[] GetComponents<T>() { return comps.Where(c => c is T).Cast<T>().ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) { return comps.Where(type.IsInstanceOfType).ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { return Engine.InChildren(this, type, includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.InChildren(this, typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Engine.InChildren(this, type, includeInactive).ToArray(); }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
         public Component GetComponentInParent(Type type) { return Engine.InParent(this, type, false).FirstOrDefault(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Engine.InParent(this, typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return Engine.InParent(this, type, includeInactive).ToArray(); }
 
         public void SendMessage(string methodName) { Engine.Message(this, methodName, null, false); }
         public void SendMessage(string methodName, object value) { Engine.Message(this, methodName, value, true); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Message(this, methodName, value, true); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Engine.Message(this, methodName, null, false); }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, false); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, true); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { BroadcastMessage(methodName, parameter, true); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, false); }
-        void BroadcastMessage(string methodName, object arg, bool hasArg)
-        {
-            foreach (Transform t in Engine.Subtree(transform).ToList()) if (t.gameObject.activeInHierarchy) Engine.Message(t.gameObject, methodName, arg, hasArg);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = transform; t != null; t = t.parent) Engine.Message(t.gameObject, methodName, value, value != null);
-        }
 
         public static GameObject Find(string name) { return Engine.Find(name); }
         public static GameObject FindWithTag(string tag) { return Engine.LiveObjects().FirstOrDefault(g => g.CompareTag(tag) && g.activeInHierarchy); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.LiveObjects().Where(g => g.CompareTag(tag) && g.activeInHierarchy).ToArray(); }
     }
 
@@ -162,36 +120,12 @@ namespace UnityEngine
         public Transform transform { get { return go?.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
-        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
-        public Component GetComponentInChildren(Type t, bool includeInactive) { return go.GetComponentInChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { go.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { go.GetComponentsInChildren(includeInactive, results); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return go.GetComponentsInChildren(t, includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type t) { return go.GetComponentInParent(t); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-        public Component[] GetComponentsInParent(Type t, bool includeInactive = false) { return go.GetComponentsInParent(t, includeInactive); }
-
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -203,7 +137,6 @@ namespace UnityEngine
             get { return m_Enabled; }
             set { if (m_Enabled == value) return; m_Enabled = value; EnabledChanged(); }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && go != null && go.activeInHierarchy; } }
         internal virtual void EnabledChanged() { }
     }
 
@@ -212,7 +145,6 @@ namespace UnityEngine
         internal bool awoken, started, isOn, inBatch;
         internal Engine.Callbacks cb;
 
-        public bool useGUILayout { get; set; } = true;
         internal override void EnabledChanged() { Engine.Refresh(this); }
 
         public static void print(object message) { Engine.Out.WriteLine(message); }
@@ -220,18 +152,10 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return Engine.StartCoroutine(this, methodName, null, false); }
         public Coroutine StartCoroutine(string methodName, object value) { return Engine.StartCoroutine(this, methodName, value, true); }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.root == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.method == methodName); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
     }
 
     public class Transform : Component, IEnumerable
@@ -290,16 +214,6 @@ namespace UnityEngine
             }
             Engine.ActiveChanged(go, was);
         }
-        public void DetachChildren() { foreach (Transform k in kids.ToList()) k.SetParent(null, true); }
-        public int GetSiblingIndex() { return par == null ? Engine.RootIndex(this) : par.kids.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (par == null) return;
-            par.kids.Remove(this);
-            par.kids.Insert(Mathf.Clamp(index, 0, par.kids.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Transform Find(string n)
         {
@@ -312,38 +226,8 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Translate(Vector3 translation, Transform relativeTo) { position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation; }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion e = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = lr * e;
-            else rotation = e * rotation;
-        }
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Vector3 w = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-            rotation = Quaternion.AngleAxis(angle, w) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;
@@ -355,24 +239,13 @@ namespace UnityEngine
             Vector3 v = lr * Vector3.Scale(ls, p) + lp;
             return par == null ? v : par.TransformPoint(v);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = par == null ? p : par.InverseTransformPoint(p);
             v = Quaternion.Inverse(lr) * (v - lp);
             return new Vector3(ls.x != 0f ? v.x / ls.x : 0f, ls.y != 0f ? v.y / ls.y : 0f, ls.z != 0f ? v.z / ls.z : 0f);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-        public Vector3 TransformVector(Vector3 v) { Vector3 r = lr * Vector3.Scale(ls, v); return par == null ? r : par.TransformVector(r); }
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 r = Quaternion.Inverse(lr) * (par == null ? v : par.InverseTransformVector(v));
-            return new Vector3(ls.x != 0f ? r.x / ls.x : 0f, ls.y != 0f ? r.y / ls.y : 0f, ls.z != 0f ? r.z / ls.z : 0f);
-        }
     }
 
     public class YieldInstruction { }
@@ -408,23 +281,6 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0) until = Engine.realTime + waitTime;
-                if (Engine.realTime + 1e-6 < until) return true;
-                until = -1;
-                return false;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> m_Predicate;
@@ -432,20 +288,11 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_Predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
         internal float m_Progress;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Progress; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { m_Done = true; m_Progress = 1f; completed?.Invoke(this); }
@@ -635,8 +482,6 @@ namespace UnityEngine
             yield return t;
             foreach (Transform k in t.kids.ToList()) foreach (Transform d in Subtree(k)) yield return d;
         }
-
-        internal static int RootIndex(Transform t) { return live.Where(g => g.transform.par == null).Select(g => g.transform).ToList().IndexOf(t); }
 
         internal static IEnumerable<Component> InChildren(GameObject g, Type type, bool includeInactive)
         {
@@ -1162,7 +1007,6 @@ namespace UnityEngine
 
         // ---- scenes ----
 
-        internal static int SceneCount { get { return scenes.Count; } }
         internal static string SceneName(int i) { return i >= 0 && i < scenes.Count ? scenes[i].Key : ""; }
         internal static int SceneIndex(string name) { return scenes.FindIndex(s => s.Key == name); }
         static void SceneMissing(string name) { Out.WriteLine("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded."); }
@@ -1175,8 +1019,6 @@ namespace UnityEngine
             loads.Add(new PendingLoad { index = index, mode = mode, op = op });
             return op;
         }
-
-        internal static bool Loading { get { return loads.Count > 0; } }
 
         static void DoLoad(int index, LoadSceneMode mode, AsyncOperation op)
         {

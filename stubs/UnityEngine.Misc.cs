@@ -41,19 +41,9 @@ namespace UnityEngine
             Engine.Out.WriteLine(message == null ? "Null" : message.ToString());
         }
 
-        public static void LogWarning(object message)
-        {
-            Log("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Log("Error: " + message);
-        }
-
-        public static void LogException(Exception exception)
-        {
-            Log(exception.GetType().Name + ": " + exception.Message);
         }
     }
 
@@ -125,21 +115,9 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public void SetColor(string name, Color value)
         {
             colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color c;
-            return colors.TryGetValue(name, out c) ? c : Color.white;
         }
     }
 
@@ -190,11 +168,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         float until = float.NegativeInfinity;
-
-        public bool isPlaying
-        {
-            get { return Time.unscaledTime < until; }
-        }
 
         public void Play()
         {
@@ -451,7 +424,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface ILocalUser : IUserProfile
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 

@@ -183,16 +183,6 @@ namespace UnityEngine
         public Rigidbody rigidbody;
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
-
-        public Transform transform
-        {
-            get { return rigidbody != null ? rigidbody.transform : collider.transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; }
-        }
     }
 
     public struct RaycastHit

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
@@ -32,7 +31,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c.Equals(call)); }
 
         public void Invoke()
         {
@@ -50,17 +48,6 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> a in Snapshot()) a(arg0);
         }
     }
-
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { calls.RemoveAll(c => c.Equals(call)); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> a in Snapshot()) a(arg0, arg1);
-        }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -73,27 +60,16 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class EventSystem : UIBehaviour
-    {
-    }
-
     public interface IEventSystemHandler { }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position;
-        public Vector2 delta;
-        public Vector2 pressPosition;
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 }
 
@@ -210,7 +186,7 @@ namespace UnityEngine
             Engine.Resetting += () => { drawn.Clear(); drawnFrame = -1; pressed.Clear(); };
         }
 
-        /// <summary>Host side: the next GUI/GUILayout.Button drawn with this label returns true once.</summary>
+        /// <summary>Host side: the next GUILayout.Button drawn with this label returns true once.</summary>
         public static void Press(string label)
         {
             pressed.Add(label);
@@ -228,7 +204,6 @@ namespace UnityEngine
         }
 
         public static void Label(Rect position, string text) { Record("Label", text); }
-        public static bool Button(Rect position, string text) { return Clicked(text); }
     }
 
     public static class GUILayout
@@ -299,45 +274,6 @@ namespace UnityEngine.UI
         protected override void Click() { onClick.Invoke(); }
     }
 
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool _isOn = true;
-
-        public bool isOn
-        {
-            get { return _isOn; }
-            set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); }
-        }
-
-        protected override void Click() { isOn = !isOn; }
-    }
-
-    public class Slider : Selectable
-    {
-        public class SliderEvent : UnityEvent<float> { }
-
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        float _min, _max = 1f, _value;
-        bool _whole;
-
-        public float minValue { get { return _min; } set { _min = value; Set(_value); } }
-        public float maxValue { get { return _max; } set { _max = value; Set(_value); } }
-        public bool wholeNumbers { get { return _whole; } set { _whole = value; Set(_value); } }
-        public float value { get { return _value; } set { Set(value); } }
-
-        void Set(float v)
-        {
-            v = Mathf.Clamp(v, _min, _max);
-            if (_whole) v = Mathf.Round(v);
-            if (v == _value) return;
-            _value = v;
-            onValueChanged.Invoke(v);
-        }
-    }
-
     public class Scrollbar : Selectable
     {
         public class ScrollEvent : UnityEvent<float> { }
@@ -392,17 +328,6 @@ namespace UnityEngine.UI
             get { return _position.x; }
             set { normalizedPosition = new Vector2(value, _position.y); }
         }
-
-        public float verticalNormalizedPosition
-        {
-            get { return _position.y; }
-            set { normalizedPosition = new Vector2(_position.x, value); }
-        }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
     }
 
     public class InputField : Selectable
@@ -438,60 +363,6 @@ namespace UnityEngine.UI
             text = s;
             onEndEdit.Invoke(text);
             return true;
-        }
-    }
-
-    public class Dropdown : Selectable
-    {
-        public class DropdownEvent : UnityEvent<int> { }
-
-        public class OptionData
-        {
-            public string text;
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-        }
-
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
-        public Text captionText;
-        int _value;
-
-        public int value
-        {
-            get { return _value; }
-            set
-            {
-                value = Math.Max(0, Math.Min(value, options.Count - 1));
-                if (value == _value) return;
-                _value = value;
-                RefreshShownValue();
-                onValueChanged.Invoke(value);
-            }
-        }
-
-        public void RefreshShownValue()
-        {
-            if (captionText != null) captionText.text = _value < options.Count ? options[_value].text : string.Empty;
-        }
-
-        public void AddOptions(List<string> texts)
-        {
-            foreach (string t in texts) options.Add(new OptionData(t));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> data)
-        {
-            options.AddRange(data);
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            _value = 0;
-            RefreshShownValue();
         }
     }
 }

@@ -28,8 +28,9 @@ public class ActivateCarcass : MonoBehaviour {
 
         Debug.Log("On Enable");
 		if (cam == null) {
-			// Throws if no object named RCCMainCamera exists.
-			cam = GameObject.Find("RCCMainCamera").GetComponent<SmoothFollow>();
+			// Stays null while no active object is named RCCMainCamera.
+			GameObject camGo = GameObject.Find("RCCMainCamera");
+			if (camGo) cam = camGo.GetComponent<SmoothFollow>();
 		}
 
 		if(cc == null){

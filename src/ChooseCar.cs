@@ -108,6 +108,7 @@ public class ChooseCar : MonoBehaviour
             {
                 lastCarId = id;
                 HideBtAndText();
+                HideAskToRate();
                 HideArrow(id);
                 ResetGaugeValue((int)lastCarId);
 

@@ -44,6 +44,9 @@ public class LifeManager : MonoBehaviour
         lifeNb = Mathf.Clamp(lifeNb + nb, 0, lifeNbMax);
         PlayerPrefs.SetInt(LifeKey, lifeNb);
         PlayerPrefs.Save();
+        // Home's battery shows the new count at once.
+        foreach (BatteryDisplay bd in FindObjectsOfType<BatteryDisplay>())
+            if (bd.isHome) bd.DisplayBattery(false);
     }
 
     public void IncreaseAndSaveLifeNb()

@@ -82,6 +82,7 @@ public class RCC_PhotonManager : MonoBehaviour {
     void ConnectToServer() {
         print("Connecting To Photon Server");
         PhotonNetwork.Disconnect();
+        GlobalsSingleton.Instance.DisconnectOnPurpose = false;
         CloudRegionCode regionCode;
         // Regions without their own server fall back to the nearest one: Africa to eu, South
         // America to us. Unknown values also go to eu.
@@ -188,9 +189,8 @@ public class RCC_PhotonManager : MonoBehaviour {
         if (name == string.Empty)
             name = "anonymous";
 
-        // The name check is case-sensitive against three fixed spellings each, so mixed-case
-        // variants get through.
-        if (name.Contains("admin") || name.Contains("Admin") || name.Contains("ADMIN") || name.Contains("bonecracker") || name.Contains("BoneCracker") || name.Contains("BONECRACKER")) {
+        // The name check ignores case, so every spelling of these words is refused.
+        if (name.ToLower().Contains("admin") || name.ToLower().Contains("bonecracker")) {
             name = "FOOL";
         }
 
@@ -202,7 +202,7 @@ public class RCC_PhotonManager : MonoBehaviour {
 
     void OnDisconnectedFromPhoton() {
         // Disconnects triggered on purpose set this flag so they skip the game-over message. The
-        // flag is cleared here so it applies only once.
+        // flag is cleared here, and when a new connection starts, so it applies only once.
         if (GlobalsSingleton.Instance.DisconnectOnPurpose) {
             GlobalsSingleton.Instance.DisconnectOnPurpose = false;
             return;

@@ -38,6 +38,7 @@ public class TraductionCSV : MonoBehaviour
 
 	public void BuildCSV()
 	{
+		ClearList();
 		mycountrys=Cd.GetCountryInfos();
 		foreach(CountryInfo c in mycountrys)
 		{
@@ -52,7 +53,7 @@ public class TraductionCSV : MonoBehaviour
 
 	public void ClearList()
 	{
-
+		contenttoexport.Clear();
 	}
 
 	// csv writing implementation

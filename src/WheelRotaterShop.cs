@@ -5,6 +5,6 @@ public class WheelRotaterShop : MonoBehaviour {
 
 	void Update () {
 		// At 0.5 turns per second and 60 fps, the wheel turns 3 degrees per frame.
-		transform.eulerAngles += Time.deltaTime * Vector3.right * rotationsPerSecond * 360;
+		transform.Rotate(Time.deltaTime * Vector3.right * rotationsPerSecond * 360);
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,9 +20,10 @@ public static class Prefabs
         new[] { .8f, .85f, .7f, .6f }, new[] { .88f, .92f, .8f, .7f }, new[] { 1f, 1f, .9f, .8f },
     };
 
-    public static void Register()
+    /// <summary>listing: the GlobalsSingleton prefab's listing mode checkbox.</summary>
+    public static void Register(bool listing)
     {
-        Manager<GlobalsSingleton>("GlobalsSingleton");
+        Manager<GlobalsSingleton>("GlobalsSingleton", gs => gs.listingMode = listing);
         Manager<InAppManager>("InAppManager");
         Manager<AdmobManager>("AdmobManager");
         Manager<CheckConnectionManager>("CheckConnectionManager");
@@ -43,12 +45,13 @@ public static class Prefabs
         Engine.RegisterPrefab("Spectator", Spectator);
     }
 
-    static void Manager<T>(string name) where T : Component
+    static void Manager<T>(string name, Action<T> setup = null) where T : Component
     {
         Engine.RegisterPrefab(name, () =>
         {
             GameObject g = Go(name);
-            Add<T>(g);
+            T c = Add<T>(g);
+            if (setup != null) setup(c);
             return g;
         });
     }
@@ -92,7 +95,7 @@ public static class Prefabs
         explosion.transform.SetParent(car.transform, false);
         GameObject carcass = Inactive(Go("Carcass", car));
         ActivateCarcass ac = Add<ActivateCarcass>(carcass);
-        ac.carcass = Go("CarcassModel", carcass);
+        ac.carcass = Inactive(Go("CarcassModel", carcass));
         Mesh(ac.carcass);
         GameObject drift = Go("DriftVisual", car, 0, 3, 0);
         DriftPointsVisual dv = Add<DriftPointsVisual>(drift);

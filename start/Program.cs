@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// dotnet run --project start [--scene NAME] [--android] [--no-network] [--save DIR], then one command
-/// a line on standard input until quit, the end of the input or Application.Quit.
+/// dotnet run --project start [--scene NAME] [--android] [--no-network] [--listing] [--save DIR], then one
+/// command a line on standard input until quit, the end of the input or Application.Quit.
 /// </summary>
 public static class Program
 {

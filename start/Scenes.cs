@@ -110,7 +110,8 @@ public static class Scenes
         GameObject stats = Canvas("Stats", null, false);
         Add<LORMETRO.Widgets.Table.Table>(stats);
         Add<DisplayStats>(stats);
-        Btn("StatsClose", stats.transform, hm.HideStats, "Close");
+        // Outside the stats panel, which ShowStats leaves non-interactive.
+        Btn("StatsClose", home.transform, hm.HideStats, "Close stats");
 
         GameObject promo = Canvas("CrossPromo", null, false);
         Txt("CrossPromoTxt", promo.transform, "More games");

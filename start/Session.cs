@@ -10,14 +10,15 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// The start's options: first scene, platform, device network, save folder.
+/// The start's options: first scene, platform, device network, listing mode, save folder.
 /// </summary>
 public class SessionOptions
 {
-    public const string Usage = "options: [--scene NAME] [--android] [--no-network] [--save DIR]";
+    public const string Usage = "options: [--scene NAME] [--android] [--no-network] [--listing] [--save DIR]";
     public string Scene = "Intro";
     public bool Android;
     public bool NoNetwork;
+    public bool Listing;
     public string SaveDir;
 
     public static SessionOptions Parse(params string[] args)
@@ -29,6 +30,7 @@ public class SessionOptions
             {
                 case "--android": o.Android = true; break;
                 case "--no-network": o.NoNetwork = true; break;
+                case "--listing": o.Listing = true; break;
                 case "--scene" when i + 1 < args.Length: o.Scene = args[++i]; break;
                 case "--save" when i + 1 < args.Length: o.SaveDir = args[++i]; break;
                 default: throw new ArgumentException("unknown option " + args[i] + "; " + Usage);
@@ -45,7 +47,7 @@ public class SessionOptions
 /// </summary>
 public class Session
 {
-    public const string Commands = "commands: wait S | key K[+K] S | click [PARENT/]NAME | send OBJECT METHOD [ARG] | type OBJECT TEXT | scroll OBJECT X | swipe DX DY | show | quit";
+    public const string Commands = "commands: wait S | key K[+K] S | click [PARENT/]NAME | send OBJECT METHOD [ARG] | type OBJECT TEXT | scroll OBJECT X | swipe DX DY | show | where OBJECT | quit";
     public readonly SessionOptions Options;
     readonly StringBuilder output = new StringBuilder();
 
@@ -60,7 +62,7 @@ public class Session
         Engine.Reset();
         Application.platform = options.Android ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
         AndroidJavaObject.NetworkAvailable = !options.NoNetwork;
-        Prefabs.Register();
+        Prefabs.Register(options.Listing);
         Scenes.Register();
         Engine.LoadScene(options.Scene);
     }
@@ -138,6 +140,7 @@ public class Session
             case "scroll": Scroll(Next(ref rest), Number(Next(ref rest))); break;
             case "swipe": Swipe(Number(Next(ref rest)), Number(Next(ref rest))); break;
             case "show": Show(); break;
+            case "where": Where(rest.Trim()); break;
             case "quit": Engine.Quit(); break;
             case "help": Print(Commands); break;
             default: Print("unknown command '" + cmd + "'; " + Commands); break;
@@ -311,6 +314,18 @@ public class Session
     }
 
     // ---- show ----
+
+    /// <summary>Prints an active object's world position, its rotation in degrees and its place in the
+    /// main camera's view (x and y from 0 to 1 across it, depth in front of it).</summary>
+    void Where(string name)
+    {
+        GameObject g = Active(name);
+        if (g == null) { Print("where: no active object named " + name); return; }
+        Camera cam = Camera.main;
+        Func<Vector3, string> v = p => string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", p.x, p.y, p.z);
+        Print(name + " at " + v(g.transform.position) + ", rotation " + v(g.transform.eulerAngles)
+            + (cam == null ? ", no main camera" : ", view " + v(cam.WorldToViewportPoint(g.transform.position))));
+    }
 
     /// <summary>Prints what a player sees: the shown canvases with their texts, buttons, input fields,
     /// gauges and tables, the OnGUI labels and buttons of the last frame, and texts in the world.</summary>

@@ -182,6 +182,7 @@ namespace UnityEngine
             set { localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public void Rotate(Vector3 eulers) { localRotation = lr * Quaternion.Euler(eulers); }
         public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }

@@ -81,6 +81,14 @@ namespace UnityEngine
             return t.position + t.forward * position.z + t.right * ((position.x - 0.5f) * 2f * h * aspect)
                 + t.up * ((position.y - 0.5f) * 2f * h);
         }
+
+        // The reverse of ViewportToWorldPoint.
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float h = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return new Vector3(p.x / (2f * h * aspect) + 0.5f, p.y / (2f * h) + 0.5f, p.z);
+        }
     }
 
     public class Light : Behaviour

@@ -84,6 +84,16 @@ public class GameplayTests
     }
 
     [Fact]
+    public void DeathDuringACameraCut_TheWreckStillShows()
+    {
+        Session s = Game(out Player_Health car);
+        s.Run("send ActionCamera CutToThisCamera");
+        car.DeductHealth(200, null, "crash");
+        s.Run("wait 0.5");
+        Assert.True(car.Carcass.transform.Find("CarcassModel").gameObject.activeSelf);
+    }
+
+    [Fact]
     public void J16_Bot_SpawnedWhenAlone_KilledGives500KillAndNewBot()
     {
         Session s = Game(out Player_Health car);

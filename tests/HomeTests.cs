@@ -70,7 +70,7 @@ public class HomeTests
         shown = s.Run("show");
         Assert.Contains("[Stats]", shown);
         Assert.DoesNotContain("[CarShop]", shown);
-        s.Run("send HomeManager HideStats");
+        s.Run("click StatsClose");
         shown = s.Run("show");
         Assert.DoesNotContain("[Stats]", shown);
         Assert.Contains("[CarShop]", shown);
@@ -120,6 +120,7 @@ public class HomeTests
         File.Delete("TemplateTranslation.csv");
         Session s = new Session("--scene", "Home");
         s.Run("send TraductionCSV BuildCSV");
+        s.Run("send TraductionCSV BuildCSV");
         string[] rows = File.ReadAllLines("TemplateTranslation.csv");
         File.Delete("TemplateTranslation.csv");
         int n = Object.FindObjectOfType<CountryData>().GetCountryInfos().Length;
@@ -136,10 +137,12 @@ public class HomeTests
         s.Run("wait 0.9");
         Assert.Equal(Vector3.zero, child.position);
         s.Run("wait 0.6");
-        Vector3 spot = Camera.main.ViewportToWorldPoint(new Vector3(.2f, .5f, 0));
-        Assert.Equal(spot, hand.position);
+        Vector3 view = Camera.main.WorldToViewportPoint(hand.position);
+        Assert.Equal(.2f, view.x, 2);
+        Assert.Equal(.5f, view.y, 2);
+        Assert.True(view.z > 0);
         float x = child.position.x;
-        Assert.True(x < spot.x);
+        Assert.True(x < hand.position.x);
         s.Run("wait 0.5");
         Assert.True(child.position.x < x);
     }

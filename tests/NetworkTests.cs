@@ -32,17 +32,17 @@ public class NetworkTests
         Assert.True(car.GetComponent<PhotonView>().isMine);
 
         // Listing mode stays in the lobby with the room list.
-        s = new Session("--scene", "GameScene");
-        GlobalsSingleton.Instance.listingMode = true;
+        s = new Session("--listing", "--scene", "GameScene");
         log = Run(s, "wait 1", "show");
         Assert.Contains("[GUI] Label: spectator mode", log);
         Assert.False(PhotonNetwork.inRoom);
+        Assert.Null(Object.FindObjectOfType<RCC_CarControllerV3>());
     }
 
     [Fact]
     public void RoomNameFilter()
     {
-        foreach (string[] c in new[] { new[] { "superadmin", "FOOL" }, new[] { "xBONECRACKER", "FOOL" }, new[] { "bcg", "Master BoneCracker (Admin)" }, new[] { "", "anonymous" } })
+        foreach (string[] c in new[] { new[] { "superaDmin", "FOOL" }, new[] { "xBONECRACKER", "FOOL" }, new[] { "bcg", "Master BoneCracker (Admin)" }, new[] { "", "anonymous" } })
         {
             Session s = new Session("--scene", "GameScene");
             GlobalsSingleton.Instance.PlayerName = c[0];
@@ -104,6 +104,10 @@ public class NetworkTests
         Assert.Contains("[StuckPanel]", Run(s, "wait 7", "show"));
         Assert.DoesNotContain("[StuckPanel]", Run(s, "click ResetCar", "wait 1.5", "show"));
 
+        // R pressed in the air, then landing: the camera turns with the car again.
+        Run(s, "send RCCMainCamera SetCamInAir true", "key r 0.1", "send RCCMainCamera SetCamInAir false", "key up+right 1.5", "key up 1");
+        Assert.True(Vector3.Dot(car.forward, follow.transform.forward) > 0.8f);
+
         // On a phone the mobile controller drives.
         s = new Session("--android", "--scene", "GameScene");
         s.Run("wait 1");
@@ -132,6 +136,12 @@ public class NetworkTests
         Assert.Equal(4, LifeManager.Instance.lifeNb);
         Run(s, "click BtContinue", "wait 1.5");
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
+
+        // Leaving while offline: the next game's lost connection is still a Game Over.
+        s = new Session("--android", "--no-network", "--scene", "GameScene");
+        Run(s, "wait 1", "click SettingsBt", "click SettingsHome", "wait 2", "type NameField Bob", "click NameOK", "click FR", "click CrossPromoClose");
+        AndroidJavaObject.NetworkAvailable = true;
+        Assert.Contains("TitleTxt: Game Over", Run(s, "click Play", "wait 3", "key home 0.1", "wait 1", "show"));
     }
 
     [Fact]
@@ -181,7 +191,9 @@ public class NetworkTests
         s = new Session("--scene", "Home");
         show = Run(s, "wait 1", "type NameField Bob", "click NameOK", "click FR", "click CrossPromoClose", "wait 3", "show");
         Assert.Contains("BatteryGauge 1.00", show);
-        Assert.NotEqual(0, Find("Wheel0").eulerAngles.x);
+        Vector3 wheel = Find("Wheel0").forward;
+        s.Run("wait 0.3");
+        Assert.True(Vector3.Dot(wheel, Find("Wheel0").forward) < 0.98f);
     }
 
     [Fact]

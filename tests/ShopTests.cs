@@ -40,6 +40,9 @@ public class ShopTests
         shop = s.Run("show");
         Assert.Contains("[RateToUnlock]", shop);
         Assert.DoesNotContain("Left", shop);
+        s.Run("scroll CarCarousel 0");
+        Assert.DoesNotContain("[RateToUnlock]", s.Run("show"));
+        s.Run("scroll CarCarousel 1");
         s.Run("click RateUnlockBt");
         s.Run("wait 2");
         Assert.Equal(5, G.SelectedCar);
@@ -140,6 +143,7 @@ public class ShopTests
         LifeManager.Instance.AddLifeNb(-2);
         s.Run("send GlobalsSingleton ShowRewardedAd");
         Assert.Equal(4, LifeManager.Instance.lifeNb);
+        Assert.Contains("LivesTxt: 4", s.Run("show"));
     }
 
     [Fact]

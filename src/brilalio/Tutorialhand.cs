@@ -33,7 +33,7 @@ namespace brilalio
         private void exploreTut()
         {
 
-            gameObject.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(.2f, .5f, 0));
+            gameObject.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(.2f, .5f, 10));
             // Only the child moves, 0.3 units left over 2 seconds and repeating forever, while the
             // parent stays 20% across at mid-height.
             gameObject.transform.GetChild(0).transform.DOMoveX(gameObject.transform.position.x - .3f, 2f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Restart);

@@ -93,9 +93,8 @@ namespace UnityStandardAssets.Utility
             if (!NoRotateDamping)
             {
                 NoRotateDamping = true;
-                // Whatever damping is current is saved here, which also changes what
-                // SetCarcassCam(false) and SetCamInAir(false) later restore.
-                DefaultRotateDamping = rotationDamping;
+                // The default damping is kept, so SetCarcassCam(false) and SetCamInAir(false)
+                // still restore it.
                 rotationDamping = 0;
                 defaultDistance = distance;
             }

@@ -101,6 +101,7 @@ public class Ball : Photon.MonoBehaviour {
         inactive = true;
 
         myOwner = null;
+        myNetworkOwner = null;
 
         // The ball stays inactive for these 3 seconds, so nothing else can score or respawn it
         // meanwhile.
@@ -116,6 +117,7 @@ public class Ball : Photon.MonoBehaviour {
         inactive = true;
 
         myOwner = null;
+        myNetworkOwner = null;
 
         Invoke("ResetBallPos", 3f);
     }

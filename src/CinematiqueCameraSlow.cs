@@ -40,8 +40,8 @@ public class CinematiqueCameraSlow : MonoBehaviour {
             Fader.gameObject.SetActive(true);
             FadeFader();
             // Fades back in so the fade ends just as the move ends: it starts at DelayBefore +
-            // Duration − FadeDelay.
-            UnFadeFader(DelayBefore + Duration - FadeDelay);
+            // Duration − FadeDuration.
+            UnFadeFader(DelayBefore + Duration - FadeDuration);
         }
         else
         {

@@ -170,9 +170,8 @@ public class DamagePlayer : Photon.MonoBehaviour
         PlayerHitPoints -= P_Damage;
         playerHealthTxt.text = "hp " + PlayerHitPoints.ToString();
 
-        // Death requires a non-null Victim, so fuel damage (Victim null) lowers health to zero
-        // without calling Die.
-        if (PlayerHitPoints <= 0 && Victim!=null )
+        // Fuel damage (Victim null) kills too.
+        if (PlayerHitPoints <= 0)
         {          
                 Die(Killer_2, Gun2);          
         }

@@ -406,7 +406,8 @@ public class GlobalsSingleton : MonoBehaviour {
             WWW www1 = new WWW(fromPath + fileName);
             yield return www1;
             Debug.Log("yield done");
-            File.WriteAllBytes(toPath + fileName, www1.bytes);
+            if (string.IsNullOrEmpty(www1.error))
+                File.WriteAllBytes(toPath + fileName, www1.bytes);
             Debug.Log("file copy done");
             www1.Dispose();
             www1 = null;

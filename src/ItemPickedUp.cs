@@ -7,6 +7,8 @@ public class ItemPickedUp : MonoBehaviour {
 	public float timeToRevive = 30;
 	
 	void Start () {
+		mr = GetComponent<MeshRenderer>();
+		col = GetComponent<Collider>();
 		gameObject.SetActive(false);
 	}
 	

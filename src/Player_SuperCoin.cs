@@ -17,7 +17,7 @@ public class Player_SuperCoin : Photon.MonoBehaviour
 		mTransform = GetComponent<Transform>();
 		if (SuperCoin == null)
 			SuperCoin = GameObject.Find("SuperCoin(Clone)");
-		if (SuperCoinScript != null)
+		if (SuperCoin != null)
 			SuperCoinScript = SuperCoin.GetComponent<SuperCoin>();
 	}
 

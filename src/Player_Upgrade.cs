@@ -276,7 +276,7 @@ public class Player_Upgrade : Photon.MonoBehaviour {
         // The car is braked and its velocity tweened to zero over 1 s so it stops smoothly instead
         // of snapping.
         DOTween.To(() => mRigid.velocity, lol => mRigid.velocity = lol, Vector3.zero, 1f).OnComplete(() => {
-           
+            BecomeInvinsibleForEveryone();
         });
 
         // The string overload of StartCoroutine is used, so the name must match the method
@@ -404,9 +404,8 @@ public class Player_Upgrade : Photon.MonoBehaviour {
 
     void UpdatePointDeCompetenceTxt() {
         // This is the number of affordable upgrades still unspent. Example: score 3500 and
-        // threshold 2000 give 3 - 2 + 1 = 2. The divisor is fixed at 1000, so it only matches the
-        // threshold steps when PointsToUpgrade is 1000.
-        int pointToSpend = (PhotonNetwork.player.GetScore() / PointsToUpgrade) - (LastUpgradeReference / 1000) + 1;
+        // threshold 2000 give 3 - 2 + 1 = 2 (with PointsToUpgrade 1000).
+        int pointToSpend = (PhotonNetwork.player.GetScore() / PointsToUpgrade) - (LastUpgradeReference / PointsToUpgrade) + 1;
         if (pointToSpend < 0) {
             pointToSpend = 0;
         }

@@ -26,8 +26,10 @@ public class SuperCoin : Photon.MonoBehaviour {
 
 	public void ShowSuperCoinForAll()
 	{
-		// AllBuffered also replays the call to players who join later.
-		photonView.RPC("ShowSuperCoin",PhotonTargets.AllBuffered);
+		// AllBuffered also replays the call to players who join later. The upper bound is
+		// exclusive, so the index is 0..Length-1. At least one SuperCoinSpawn-tagged object must
+		// exist.
+		photonView.RPC("ShowSuperCoin",PhotonTargets.AllBuffered,r.Next(0,SuperCoinSpawns.Length));
 	}
 	public void HideSuperCoinForAll()
 	{
@@ -35,8 +37,8 @@ public class SuperCoin : Photon.MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs on every client. It plays the pickup sound, removes visibility and collision, and
-	/// schedules reappearance after TimeDisabled seconds.
+	/// Runs on every client. It plays the pickup sound and removes visibility and collision; the
+	/// owner schedules the reappearance for all after TimeDisabled seconds.
 	/// </summary>
 	[PunRPC]
 	public void HideSuperCoin()
@@ -45,17 +47,15 @@ public class SuperCoin : Photon.MonoBehaviour {
 		Disabled=true;
 		meshRend.enabled=false;
 		col.enabled=false;
-		Invoke("ShowSuperCoin",TimeDisabled);
+		if (photonView.isMine)
+			Invoke("ShowSuperCoinForAll",TimeDisabled);
 	}
 	[PunRPC]
-	public void ShowSuperCoin()
+	public void ShowSuperCoin(int randn)
 	{
 		Disabled=false;
 		meshRend.enabled=true;
 		col.enabled=true;
-		// The upper bound is exclusive, so the index is 0..Length-1. At least one
-		// SuperCoinSpawn-tagged object must exist.
-		int randn=r.Next(0,SuperCoinSpawns.Length);
 		transform.position=SuperCoinSpawns[randn].transform.position;
 	}
 }

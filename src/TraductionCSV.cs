@@ -115,11 +115,11 @@ public class TraductionCSV : MonoBehaviour
 	public static void SaveOutputGrid(string[,] grid)
 	{
 		string output=string.Empty;
-		int outerBound = grid.GetUpperBound(0) - 1;;
+		int outerBound = grid.GetUpperBound(0);;
 
-		for(int j=0;j<grid.GetUpperBound(1);j++)
+		for(int j=0;j<=grid.GetUpperBound(1);j++)
 		{
-			for (int i=0;i<grid.GetUpperBound(0);i++)
+			for (int i=0;i<=grid.GetUpperBound(0);i++)
 			{
 				output+= grid[i,j];
 

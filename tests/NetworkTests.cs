@@ -206,7 +206,7 @@ public class NetworkTests
         string log = Run(s, "wait 2.3", "show");
         Assert.NotEqual(start, cam.position);
         Assert.Contains("TrailerFader alpha", log);
-        log = Run(s, "wait 3", "show");
+        log = Run(s, "wait 2.5", "show");
         Assert.Matches("(?m)^Cut Caméra", log);
         Assert.Contains("TrailerCam1 fov", log);
         s.Run("wait 8");

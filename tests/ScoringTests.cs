@@ -67,8 +67,10 @@ public class ScoringTests
         string shown = Run(s, "wait 1.5").Run("show");
         Assert.Contains("GarageTimer: 28", shown);
         Assert.Contains("GarageUpgradePointsTxt: 0", shown);
+        Assert.True(Car.GetComponent<Rigidbody>().isKinematic);
         Assert.Contains("[Garage]", Run(s, "wait 27").Run("show"));
         Assert.DoesNotContain("[Garage]", Run(s, "wait 1").Run("show"));
+        Assert.False(Car.GetComponent<Rigidbody>().isKinematic);
         Assert.Contains(GameObject.FindGameObjectsWithTag("GarageExit"), e => e.transform.position == Car.transform.position);
 
         Transform door = GameObject.Find("GarageDoor0").transform.Find("Door");

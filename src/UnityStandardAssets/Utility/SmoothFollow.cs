@@ -72,6 +72,7 @@ namespace UnityStandardAssets.Utility
             // Inspector values become the originals that Unzoom and SetCamInAir return to.
             OriginalDistance = distance;
             OriginalHeight = height;
+            defaultDistance = distance;
         }
 
         public void SetPlayerCar(Transform t)

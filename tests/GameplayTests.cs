@@ -27,7 +27,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J13_Pickups_RefillHealScoreNosAndRespawn()
+    public void Pickups_RefillHealScoreNosAndRespawn()
     {
         Session s = Game(out Player_Health car);
         car.DeductHealth(50, null, "crash");
@@ -47,7 +47,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J14_Fuel_BurnsShowsAndEmptyTankIsGameOver()
+    public void Fuel_BurnsShowsAndEmptyTankIsGameOver()
     {
         Session s = new Session("--scene", "GameScene");
         s.Run("wait 50");
@@ -58,7 +58,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J15_CrashDeath_GameOverRestartHome_StatsSavedAndSubmitted()
+    public void CrashDeath_GameOverRestartHome_StatsSavedAndSubmitted()
     {
         Session s = new Session();
         foreach (string c in new[] { "wait 6", "type NameField Bob", "click NameOK", "click US", "click CrossPromoClose", "click Play", "wait 4" })
@@ -94,7 +94,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void J16_Bot_SpawnedWhenAlone_KilledGives500KillAndNewBot()
+    public void Bot_SpawnedWhenAlone_KilledGives500KillAndNewBot()
     {
         Session s = Game(out Player_Health car);
         Assert.Contains("BotName: BOT", s.Run("show"));

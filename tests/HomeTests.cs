@@ -16,7 +16,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J2_FirstRun_NameAndCountry_EmptyNameRefused_RegionBackOnLaterStart()
+    public void FirstRun_NameAndCountry_EmptyNameRefused_RegionBackOnLaterStart()
     {
         string save = Path.Combine(Path.GetTempPath(), "j2-" + System.Guid.NewGuid().ToString("N"));
         Session s = new Session("--save", save);
@@ -50,7 +50,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J3_HomeScreens_ShownAndHiddenByHomeManager_BatteryShowsLives()
+    public void HomeScreens_ShownAndHiddenByHomeManager_BatteryShowsLives()
     {
         Session s = FirstRun("FR");
         LifeManager.Instance.AddLifeNb(-2);
@@ -82,7 +82,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J22_Texts_FromTheSheetForTheCountry_EnglishWithoutARow()
+    public void Texts_FromTheSheetForTheCountry_EnglishWithoutARow()
     {
         Session s = FirstRun("DE");
         s.Run("click CrossPromoClose");
@@ -115,7 +115,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J23_TranslationTemplate_OneRowPerCountryWithFormulas()
+    public void TranslationTemplate_OneRowPerCountryWithFormulas()
     {
         File.Delete("TemplateTranslation.csv");
         Session s = new Session("--scene", "Home");
@@ -130,7 +130,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void J26_TutorialHand_MovesInTheViewportAfterOneSecond()
+    public void TutorialHand_MovesInTheViewportAfterOneSecond()
     {
         Session s = new Session("--scene", "Home");
         Transform hand = GameObject.Find("TutorialHand").transform, child = hand.GetChild(0);

@@ -18,7 +18,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J11_ConnectAndJoin()
+    public void ConnectAndJoin()
     {
         Session s = new Session("--scene", "GameScene");
         GlobalsSingleton.Instance.SelectedCar = 2;
@@ -77,7 +77,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J12_Drive()
+    public void Drive()
     {
         Session s = new Session("--scene", "GameScene");
         s.Run("wait 1");
@@ -118,7 +118,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J20_LeaveOnPurposeThenLoseTheConnection()
+    public void LeaveOnPurposeThenLoseTheConnection()
     {
         Session s = new Session("--android", "--scene", "GameScene");
         s.Run("wait 1");
@@ -145,7 +145,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J21_MessageWindow()
+    public void MessageWindow()
     {
         Session s = new Session("--scene", "GameScene");
         s.Run("wait 1");
@@ -163,7 +163,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J24_SceneEffects()
+    public void SceneEffects()
     {
         Session s = new Session("--scene", "GameScene");
         GlobalsSingleton.Instance.qualitylevel = 2;
@@ -197,7 +197,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void J25_Trailer()
+    public void Trailer()
     {
         Session s = new Session("--scene", "Trailer");
         Assert.Contains("TrailerCam0", Run(s, "wait 1", "show"));

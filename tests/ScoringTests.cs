@@ -27,7 +27,7 @@ public class ScoringTests
     }
 
     [Fact]
-    public void J17_Scoring_DriftAirTimeTrickScoreboard()
+    public void Scoring_DriftAirTimeTrickScoreboard()
     {
         Session s = Run(Jump(), "key right 0.1", "wait 1.3");
         int air = (int)GlobalsSingleton.Instance.TotalAirTime;
@@ -57,7 +57,7 @@ public class ScoringTests
     }
 
     [Fact]
-    public void J18_Garage_HealTimerExitDoor()
+    public void Garage_HealTimerExitDoor()
     {
         Session s = Run(Play(), "key up 5", "wait 1");
         Player_Health health = Car.GetComponent<Player_Health>();
@@ -106,7 +106,7 @@ public class ScoringTests
     }
 
     [Fact]
-    public void J19_BallAndSuperCoin()
+    public void BallAndSuperCoin()
     {
         Session s = Play();
         Vector3 start = Ball.transform.position;

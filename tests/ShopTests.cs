@@ -29,7 +29,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J4_CarShop()
+    public void CarShop()
     {
         Session s = Home(new Session());
         s.Run("scroll CarCarousel 0.2");
@@ -56,7 +56,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J5_Purchases()
+    public void Purchases()
     {
         Session s = Home(new Session());
         s.Run("scroll CarCarousel 0.2");
@@ -93,7 +93,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J6_Settings()
+    public void Settings()
     {
         string save = Dir();
         Session s = Home(new Session("--save", save));
@@ -117,7 +117,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J7_Stats()
+    public void Stats()
     {
         string save = Dir();
         Home(new Session("--save", save));
@@ -134,7 +134,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J8_ShareRateRewardedAd()
+    public void ShareRateRewardedAd()
     {
         Session s = Home(new Session("--android"));
         Assert.Contains("Come and smash cars with me! " + MyGlobals.AndroidPackageName + G.PackageName, s.Run("send GlobalsSingleton HomeShare"));
@@ -147,7 +147,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J9_InterstitialAds()
+    public void InterstitialAds()
     {
         Session s = Home(new Session());
         Assert.Contains("[AdMob] interstitial requested", s.Output);
@@ -174,7 +174,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J10_Play()
+    public void Play()
     {
         string save = Dir();
         Session s = Home(new Session("--save", save));

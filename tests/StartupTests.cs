@@ -6,7 +6,7 @@ using Xunit;
 public class StartupTests
 {
     [Fact]
-    public void J1_StartUp_LoadsOrCreatesTheSaveCountsTheStartAndGoesHome()
+    public void StartUp_LoadsOrCreatesTheSaveCountsTheStartAndGoesHome()
     {
         string save = Path.Combine(Path.GetTempPath(), "j1-" + System.Guid.NewGuid().ToString("N"));
         Session s = new Session("--save", save);

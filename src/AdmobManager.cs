@@ -23,7 +23,7 @@ public class AdmobManager : MonoBehaviour
                 {
                     //  Load the prefab holding the singleton.
                     AdmobManager Singleton = Resources.Load("AdmobManager", typeof(AdmobManager)) as AdmobManager;
-                    m_Instance = (AdmobManager)Instantiate(Singleton);
+                    m_Instance = Instantiate(Singleton);
                 }
             }
             return m_Instance;

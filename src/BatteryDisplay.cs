@@ -15,7 +15,7 @@ public class BatteryDisplay : MonoBehaviour {
         this.BatteryGauge.fillAmount = 0;
         // Tweens from empty up to the current life fraction after a 1.5 s delay, so the bar
         // visibly charges.
-        this.BatteryGauge.DOFillAmount(Tools3WG.PercentToDisplay((int)LifeManager.Instance.lifeNbMax, (int)LifeManager.Instance.lifeNb), 1).SetDelay(1.5f);
+        this.BatteryGauge.DOFillAmount(Tools3WG.PercentToDisplay(LifeManager.Instance.lifeNbMax, LifeManager.Instance.lifeNb), 1).SetDelay(1.5f);
         this.TxtLeft.text = LifeManager.Instance.lifeNb.ToString();
 
         if (hideafterdelay) {
@@ -28,7 +28,7 @@ public class BatteryDisplay : MonoBehaviour {
         // The reverse of DisplayBattery: the bar starts full and drains to the current life
         // fraction.
         this.BatteryGauge.fillAmount = 1;
-        this.BatteryGauge.DOFillAmount(Tools3WG.PercentToDisplay((int)LifeManager.Instance.lifeNbMax, (int)LifeManager.Instance.lifeNb), 1).SetDelay(0.5f);
+        this.BatteryGauge.DOFillAmount(Tools3WG.PercentToDisplay(LifeManager.Instance.lifeNbMax, LifeManager.Instance.lifeNb), 1).SetDelay(0.5f);
         this.TxtLeft.text = LifeManager.Instance.lifeNb.ToString();
        
         if (hideafterdelay) {

@@ -22,7 +22,7 @@ public class CheckConnectionManager : MonoBehaviour
                 if (m_Instance == null)
                 {
                     CheckConnectionManager prefab = Resources.Load("CheckConnectionManager", typeof(CheckConnectionManager)) as CheckConnectionManager;
-                    m_Instance = (CheckConnectionManager)Instantiate(prefab);
+                    m_Instance = Instantiate(prefab);
                 }
             }
             return m_Instance;

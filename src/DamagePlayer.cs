@@ -37,10 +37,10 @@ public class DamagePlayer : Photon.MonoBehaviour
         GM = gameController.GetComponent<MyGameManager>();
         FSM = gameController.GetComponent<FuelSpawnManager>();
 
-        GameObject dfpr = GameObject.Find("DriftIndicator");
-        if(dfpr)
+        GameObject driftIndicatorObject = GameObject.Find("DriftIndicator");
+        if(driftIndicatorObject)
         {
-            driftIndicatorScript = dfpr.GetComponent<DirftIndicator>();
+            driftIndicatorScript = driftIndicatorObject.GetComponent<DirftIndicator>();
         }
 
         pv = GetComponent<PhotonView>();

@@ -9,11 +9,11 @@ public class DisplayStats : MonoBehaviour {
 	LORMETRO.Widgets.Table.Table table;
 	
 	/// <summary>
-	/// Labels and values are kept in two parallel lists; row i pairs datas[i] with datas2[i], so
+	/// Labels and values are kept in two parallel lists; row i pairs statLabels[i] with statValues[i], so
 	/// both must be filled in the same order.
 	/// </summary>
-	List<string> datas = new List<string>();
-	List<string> datas2 = new List<string>();
+	List<string> statLabels = new List<string>();
+	List<string> statValues = new List<string>();
 	
 	/// <summary>
 	/// The labels are only built here, so the table shows the values read at Start and won't
@@ -21,7 +21,7 @@ public class DisplayStats : MonoBehaviour {
 	/// </summary>
 	void  Start(){
 		table = GetComponent<LORMETRO.Widgets.Table.Table>();
-		datas.Clear();
+		statLabels.Clear();
 		GenerateList();
 		GenerateTable();
 	}
@@ -29,23 +29,23 @@ public class DisplayStats : MonoBehaviour {
 	void GenerateList()
 	{
 
-		datas.Add("Death: ");
-		datas.Add("Kill: ");	
-		datas.Add("Death by gas: ");	
-		datas.Add("Best score: ");	
-		datas.Add("Total Drift Points: ");	
-		datas.Add("Total Air Time: ");	
-		datas.Add("Max alive time: ");	
-		datas.Add("Longest Drift: ");
+		statLabels.Add("Death: ");
+		statLabels.Add("Kill: ");	
+		statLabels.Add("Death by gas: ");	
+		statLabels.Add("Best score: ");	
+		statLabels.Add("Total Drift Points: ");	
+		statLabels.Add("Total Air Time: ");	
+		statLabels.Add("Max alive time: ");	
+		statLabels.Add("Longest Drift: ");
 
-		datas2.Add(GlobalsSingleton.Instance.NbDeath.ToString());
-		datas2.Add(GlobalsSingleton.Instance.NbKilled.ToString());	
-		datas2.Add(GlobalsSingleton.Instance.NdDeathByGasoline.ToString());	
-		datas2.Add(GlobalsSingleton.Instance.MaxScoreinaRow.ToString());	
-		datas2.Add(GlobalsSingleton.Instance.TotalDriftPoints.ToString());
-		datas2.Add(GlobalsSingleton.Instance.TotalAirTime.ToString());	
-		datas2.Add(GlobalsSingleton.Instance.MaxAlivetime.ToString());
-		datas2.Add(GlobalsSingleton.Instance.longestDrift.ToString());
+		statValues.Add(GlobalsSingleton.Instance.NbDeath.ToString());
+		statValues.Add(GlobalsSingleton.Instance.NbKilled.ToString());	
+		statValues.Add(GlobalsSingleton.Instance.NdDeathByGasoline.ToString());	
+		statValues.Add(GlobalsSingleton.Instance.MaxScoreinaRow.ToString());	
+		statValues.Add(GlobalsSingleton.Instance.TotalDriftPoints.ToString());
+		statValues.Add(GlobalsSingleton.Instance.TotalAirTime.ToString());	
+		statValues.Add(GlobalsSingleton.Instance.MaxAlivetime.ToString());
+		statValues.Add(GlobalsSingleton.Instance.longestDrift.ToString());
 	}
 
 	/// <summary>
@@ -56,19 +56,19 @@ public class DisplayStats : MonoBehaviour {
 
 		table.reset();
 			
-		Column statOfStat = table.addTextColumn(string.Empty, null, 480, 480);
-		statOfStat.horAlignment = LORMETRO.Widgets.Table.Column.HorAlignment.CENTER;
+		Column statLabel = table.addTextColumn(string.Empty, null, 480, 480);
+		statLabel.horAlignment = LORMETRO.Widgets.Table.Column.HorAlignment.CENTER;
 
 		Column statValue = table.addTextColumn(string.Empty, null, 480, 480);
 		statValue.horAlignment = LORMETRO.Widgets.Table.Column.HorAlignment.CENTER;
 		table.initialize(this.onTableSelectedWithCol);
 			
 		// Each row uid is its index as a string, which is what the click handler prints back.
-		for (int i = 0; i < datas.Count; i++)
+		for (int i = 0; i < statLabels.Count; i++)
 		{
 			Datum datum = Datum.Body(i.ToString());
-			datum.elements.Add(datas[i]);
-			datum.elements.Add(datas2[i]);
+			datum.elements.Add(statLabels[i]);
+			datum.elements.Add(statValues[i]);
 			table.data.Add(datum);
 		}
 			

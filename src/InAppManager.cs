@@ -29,7 +29,7 @@ public class InAppManager : MonoBehaviour {
                 m_Instance = FindObjectOfType(typeof(InAppManager)) as InAppManager;
                 if (m_Instance == null) {
                     InAppManager prefab = Resources.Load("InAppManager", typeof(InAppManager)) as InAppManager;
-                    m_Instance = Instantiate(prefab) as InAppManager;
+                    m_Instance = Instantiate(prefab);
                 }
             }
             return m_Instance;

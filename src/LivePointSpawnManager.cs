@@ -19,13 +19,13 @@ public class LivePointSpawnManager : MonoBehaviour
 
 	public void FindInstances()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("LivePoint");
+		GameObject[] livePoints = GameObject.FindGameObjectsWithTag("LivePoint");
 		// Every found pickup starts inactive, so only spawned ones are visible.
 		Instances.Clear();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < livePoints.Length; i++)
 		{
-			Instances.Add(array[i]);
-			Instances[i].SetActive(value: false);
+			Instances.Add(livePoints[i]);
+			Instances[i].SetActive(false);
 		}
 	}
 
@@ -47,18 +47,18 @@ public class LivePointSpawnManager : MonoBehaviour
 
 	private void AddRandom()
 	{
-		int num = Random.Range(0, Instances.Count);
+		int randomId = Random.Range(0, Instances.Count);
 		// Freeing the picked-up indices once all are used leaves the retry loop below a free index;
 		// the active ones stay excluded.
 		if (ExcludedIds.Count >= Instances.Count)
 		{
 			ExcludedIds.RemoveAll(id => !Instances[id].activeSelf);
 		}
-		while (ExcludedIds.Contains(num))
+		while (ExcludedIds.Contains(randomId))
 		{
-			num = Random.Range(0, Instances.Count);
+			randomId = Random.Range(0, Instances.Count);
 		}
-		Instances[num].SetActive(value: true);
-		ExcludedIds.Add(num);
+		Instances[randomId].SetActive(true);
+		ExcludedIds.Add(randomId);
 	}
 }

@@ -8,6 +8,6 @@ public class LoaderRotater : MonoBehaviour
 	{
 		// Subtracting gives clockwise spin about z; 0.1 rotations per second is 36 degrees per
 		// second.
-		base.transform.eulerAngles -= Time.deltaTime * Vector3.forward * rotationsPerSecond * 360f;
+		transform.eulerAngles -= Time.deltaTime * Vector3.forward * rotationsPerSecond * 360f;
 	}
 }

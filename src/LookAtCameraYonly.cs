@@ -23,13 +23,13 @@ public class LookAtCameraYonly : MonoBehaviour
 	{
 		if (!GlobalsSingleton.Instance.listingMode)
 		{
-			Vector3 look = target.position - base.transform.position;
+			Vector3 look = target.position - transform.position;
 			look.y = 0f;
-			base.transform.rotation = Quaternion.LookRotation(look);
+			transform.rotation = Quaternion.LookRotation(look);
 			if (invert)
 			{
 				// Overrides the first rotation so the object faces away from the camera.
-				base.transform.rotation = Quaternion.LookRotation(-look);
+				transform.rotation = Quaternion.LookRotation(-look);
 			}
 		}
 	}

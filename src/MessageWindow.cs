@@ -46,15 +46,15 @@ public class MessageWindow : MonoBehaviour
 		// Children are found by name, so renaming TitleTxt, Message, BtContinue, BtHome or Text
 		// breaks the lookups.
 		MessageCG = GetComponent<CanvasGroup>();
-		TitleTxt = Tools3WG.GetTextFromChildGameObject(base.gameObject, "TitleTxt");
-		MsgTxt = Tools3WG.GetTextFromChildGameObject(base.gameObject, "Message");
-		BtObj = Tools3WG.FindChildFromGameObject(base.gameObject, "BtContinue");
-		if ((bool)BtObj)
+		TitleTxt = Tools3WG.GetTextFromChildGameObject(gameObject, "TitleTxt");
+		MsgTxt = Tools3WG.GetTextFromChildGameObject(gameObject, "Message");
+		BtObj = Tools3WG.FindChildFromGameObject(gameObject, "BtContinue");
+		if (BtObj)
 		{
 			BtObjCg = BtObj.GetComponent<CanvasGroup>();
 		}
-		BtHomeObj = Tools3WG.FindChildFromGameObject(base.gameObject, "BtHome");
-		if ((bool)BtHomeObj)
+		BtHomeObj = Tools3WG.FindChildFromGameObject(gameObject, "BtHome");
+		if (BtHomeObj)
 		{
 			BtHomeCg = BtHomeObj.GetComponent<CanvasGroup>();
 		}
@@ -65,13 +65,13 @@ public class MessageWindow : MonoBehaviour
 
 	public static bool ShowMessage(string title, string msg, UnityEngine.Events.UnityAction<object> action, string btText)
 	{
-		if ((bool)BtObjCg)
+		if (BtObjCg)
 		{
 			// Both buttons start hidden; the home button returns only through
 			// InstanceShowContinueBt.
 			Tools3WG.HideMeThatFuckingCanvas(BtObjCg, setActiveTrue: false);
 		}
-		if ((bool)BtHomeObj)
+		if (BtHomeObj)
 		{
 			Tools3WG.HideMeThatFuckingCanvas(BtHomeCg, setActiveTrue: false);
 		}
@@ -114,7 +114,7 @@ public class MessageWindow : MonoBehaviour
 
 	public static void ShowContinueBt()
 	{
-		if ((bool)BtObjCg)
+		if (BtObjCg)
 		{
 			Tools3WG.ShowMeThatFuckingCanvas(BtObjCg, true);
 		}
@@ -123,13 +123,13 @@ public class MessageWindow : MonoBehaviour
 	public void InstanceShowContinueBt()
 	{
 		Debug.Log("ok");
-		if ((bool)BtObjCg)
+		if (BtObjCg)
 		{
 			BtObjCg.alpha = 1f;
 			BtObjCg.interactable = true;
 			BtObjCg.blocksRaycasts = true;
 		}
-		if ((bool)BtHomeCg)
+		if (BtHomeCg)
 		{
 			BtHomeCg.alpha = 1f;
 			BtHomeCg.interactable = true;
@@ -141,9 +141,9 @@ public class MessageWindow : MonoBehaviour
 
 	public static void HideMessage(object arg = null)
 	{
-		if (!(MessageCG == null))
+		if (MessageCG != null)
 		{
-			if ((bool)BtObjCg)
+			if (BtObjCg)
 			{
 				Tools3WG.HideMeThatFuckingCanvas(BtObjCg, setActiveTrue: false);
 			}

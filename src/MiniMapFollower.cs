@@ -11,12 +11,12 @@ public class MiniMapFollower : MonoBehaviour
 
 	private void Update()
 	{
-		if (!(ToFollow == null))
+		if (ToFollow != null)
 		{
 			// Keeps its own height so the minimap camera stays above the target.
-			base.transform.position = new Vector3(ToFollow.position.x, base.transform.position.y, ToFollow.transform.position.z);
+			transform.position = new Vector3(ToFollow.position.x, transform.position.y, ToFollow.transform.position.z);
 			// Pitch 90 looks straight down; yaw follows the target so the map turns with it.
-			base.transform.eulerAngles = new Vector3(90f, ToFollow.transform.eulerAngles.y, 0f);
+			transform.eulerAngles = new Vector3(90f, ToFollow.transform.eulerAngles.y, 0f);
 		}
 	}
 }

@@ -127,7 +127,7 @@ public class MyGameManager : MonoBehaviour
             }
         }
         GameObject prefab = Resources.Load(IAPrefab, typeof(GameObject)) as GameObject;
-        IAPlayer = (GameObject)Instantiate(prefab, spawn.position, spawn.rotation);
+        IAPlayer = Instantiate(prefab, spawn.position, spawn.rotation);
     }
 
     public void RemoveIAPlayer()

@@ -194,8 +194,7 @@ public class Player_Collision : Photon.MonoBehaviour
 
 	void MakeItemExplosion()
 	{
-		GameObject explosion = (GameObject)Instantiate
-			(ExplosionItem, transform.position, transform.rotation);
+		Instantiate(ExplosionItem, transform.position, transform.rotation);
 	}
 
 	void PlayItemSound()

@@ -275,7 +275,7 @@ public class Player_Upgrade : Photon.MonoBehaviour {
         AdmobManager.instance.LoadAd();
         // The car is braked and its velocity tweened to zero over 1 s so it stops smoothly instead
         // of snapping.
-        DOTween.To(() => mRigid.velocity, lol => mRigid.velocity = lol, Vector3.zero, 1f).OnComplete(() => {
+        DOTween.To(() => mRigid.velocity, velocity => mRigid.velocity = velocity, Vector3.zero, 1f).OnComplete(() => {
             BecomeInvinsibleForEveryone();
         });
 

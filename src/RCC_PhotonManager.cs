@@ -68,8 +68,7 @@ public class RCC_PhotonManager : MonoBehaviour {
 
     IEnumerator RetryAfterMessageWindowsIsInited() {
         yield return new WaitUntil(() => {
-            bool isWindowsInited = true;
-            return IsWindowsMessageInited() == isWindowsInited;
+            return IsWindowsMessageInited();
         });
         MessageWindow.ShowMessage("No Network", TranslateManager.Instance.GameTexts[23], TryToConnect, "RETRY");
         Debug.Log("ok MEssage windows is inited");
@@ -131,11 +130,11 @@ public class RCC_PhotonManager : MonoBehaviour {
         roomOptions.maxPlayers = MyGlobals.MaxPlayerInRoom;
 
         int MapID = 0;
-        var welcomeMessages = new ProportionValue<string>[] {
+        var mapChoices = new ProportionValue<string>[] {
             ProportionValue.Create(0.5, "0"),
             ProportionValue.Create(0.5, "1"),
         };
-        MapID = int.Parse(ProportionValue.ChooseByRandom(welcomeMessages));
+        MapID = int.Parse(ProportionValue.ChooseByRandom(mapChoices));
         // Every client reads the map id from this room property when it joins. It is an int here,
         // and the casts in OnJoinedRoom depend on that type.
         roomOptions.customRoomProperties = new ExitGames.Client.Photon.Hashtable() { { "map", MapID } };

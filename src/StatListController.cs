@@ -36,7 +36,7 @@ public class StatListController : MonoBehaviour {
 		int i = 0;
 		foreach (var stat in Stats )
 		{
-			GameObject newObj = Instantiate(ListItemPrefab) as GameObject;
+			GameObject newObj = Instantiate(ListItemPrefab);
 			newObj.name= stat.label.ToString();
 			StatListItemController controller = newObj.GetComponent<StatListItemController>();
 			controller.label.text=stat.label;

@@ -24,10 +24,10 @@ public class TricksController : Photon.MonoBehaviour
 	public bool isAdjusting;
 	public Tweener adjustTween;
 	public Tweener TrickNameTween;
-	private Vector3 v3;
-	private float xCube;
-	private float yCube;
-	private float zCube;
+	private Vector3 startAngles;
+	private float startAngleX;
+	private float startAngleY;
+	private float startAngleZ;
 	public Text FlipTxt;
 	public CanvasGroup FlipTxtCG;
 
@@ -133,9 +133,9 @@ public class TricksController : Photon.MonoBehaviour
 	public void AdjustXRotation()
 	{
 		RaycastHit hit;
-		Vector3 fwd = this.transform.TransformDirection(Vector3.down);
+		Vector3 down = this.transform.TransformDirection(Vector3.down);
 
-		if (Physics.Raycast(transform.position, fwd, out hit))
+		if (Physics.Raycast(transform.position, down, out hit))
 		{
 			if (isAdjusting)
 			{
@@ -148,7 +148,6 @@ public class TricksController : Photon.MonoBehaviour
 			
 
 			Debug.Log("new adjust tween");
-			float distanc = hit.distance;
 
 			// The tilt follows the ground normal on x and z, while y keeps the current heading.
 			Quaternion rot = Quaternion.FromToRotation(Vector3.up, hit.normal);		
@@ -170,10 +169,10 @@ public class TricksController : Photon.MonoBehaviour
 		// Only one flip runs at a time, so later queued entries wait until this one finishes.
 		if (isTweening) return;
 		
-		v3 = transform.rotation.eulerAngles;
-		xCube = v3.x;
-		yCube = v3.y;
-		zCube = v3.z;
+		startAngles = transform.rotation.eulerAngles;
+		startAngleX = startAngles.x;
+		startAngleY = startAngles.y;
+		startAngleZ = startAngles.z;
 
 		// Front flips take 1.5 s, back flips 2 s and side flips 1 s. The y argument never changes
 		// the time.
@@ -199,7 +198,7 @@ public class TricksController : Photon.MonoBehaviour
 		camScript.SetCamInAir(true);
 		isTweening = true;
 		// FastBeyond360 makes a 360 degree offset a full turn rather than no movement.
-		lastTween = transform.DORotate(new Vector3(xCube + x, yCube + y, zCube + z), rotTime, RotateMode.FastBeyond360)
+		lastTween = transform.DORotate(new Vector3(startAngleX + x, startAngleY + y, startAngleZ + z), rotTime, RotateMode.FastBeyond360)
 			.OnComplete(() => {
 
 				isTweening = false;
@@ -251,7 +250,7 @@ public class TricksController : Photon.MonoBehaviour
 		{
 			DOTween.To(
 				() => FlipTxtCG.alpha,
-				toto => FlipTxtCG.alpha = toto,
+				alpha => FlipTxtCG.alpha = alpha,
 				0, 2);
 		}
 	}
